@@ -32,6 +32,9 @@ public class Sound : MonoBehaviour
     void Start()
     {
         own = this;
+        isSounded = PlayerPrefs.GetInt("sound", 1) == 1;
+        isMusic = PlayerPrefs.GetInt("music", 1) == 1;
+        if (isMusic) playSoundBc();
     }
 
     /// <summary>
