@@ -264,6 +264,6 @@ public class Gui : MonoBehaviour
 
     public string getShare_text()
     {
-        return "I reached level " + Game.getLevelNo() + " of mode " + (Game.gameMode + 1) + "!";
+        return "I reached level " + Game.getLevelNo() + " of mode " + Game.gameMode + "!";
     }
 }
