@@ -383,7 +383,7 @@ namespace UnityEngine
 
         public static void Step(float seconds)
         {
-            for (int n = Math.Max(1, (int)Math.Round(seconds / step)); n > 0; n--)
+            for (int n = Math.Max(1, (int)Math.Ceiling(seconds / step - 1e-3)); n > 0; n--)
             {
                 startNew();
                 foreach (var m in scripts()) m.call("FixedUpdate");
