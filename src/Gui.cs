@@ -39,11 +39,32 @@ public class Gui : MonoBehaviour
         }
     }
 
-    public void showMainMenu(Transform from)
+    /// <summary>
+    /// Hides from and shows the menu of that name.
+    /// </summary>
+    void showMenu(Transform from, string name)
     {
         from.gameObject.SetActive(false);
-        show("mainMenu");
+        show(name);
         Game.state = Game.States.menu;
+    }
+
+    /// <summary>
+    /// Runs over_an on each tile and returns the time it takes.
+    /// </summary>
+    float overTiles()
+    {
+        float t = 0;
+        foreach (Transform tile in items)
+        {
+            t = tile.GetComponent<Tile>().over_an();
+        }
+        return t;
+    }
+
+    public void showMainMenu(Transform from)
+    {
+        showMenu(from, "mainMenu");
     }
 
     /// <summary>
@@ -58,11 +79,8 @@ public class Gui : MonoBehaviour
 
     public void showLevelMenu(Transform from)
     {
-        from.gameObject.SetActive(false);
+        showMenu(from, "levelMenu");
         Transform levelMenu = panel("levelMenu");
-        levelMenu.gameObject.SetActive(true);
-        Game.state = Game.States.menu;
-
         foreach (Transform t in levelMenu)
         {
             if (t.name == "levelItem") Destroy(t.gameObject);
@@ -78,9 +96,7 @@ public class Gui : MonoBehaviour
 
     public void showGameMenu(Transform from)
     {
-        from.gameObject.SetActive(false);
-        show("gameMenu");
-        Game.state = Game.States.menu;
+        showMenu(from, "gameMenu");
         showGameTiles(0);
     }
 
@@ -116,13 +132,7 @@ public class Gui : MonoBehaviour
     {
         if (Game.getLevelNo() == Game.getModeLevelNo()) PlayerPrefs.SetInt("passed" + Game.gameMode, 1);
         Game.state = Game.States.menu;
-
-        float t = 0;
-        foreach (Transform tile in items)
-        {
-            t = tile.GetComponent<Tile>().over_an();
-        }
-        Game.instance.delay_do(() => { show("passMenu"); }, t);
+        Game.instance.delay_do(() => { show("passMenu"); }, overTiles());
     }
 
     /// <summary>
@@ -181,12 +191,7 @@ public class Gui : MonoBehaviour
 
         if (was == Game.States.playing)
         {
-            float t = 0;
-            foreach (Transform tile in items)
-            {
-                t = tile.GetComponent<Tile>().over_an();
-            }
-            yield return new WaitForSeconds(t);
+            yield return new WaitForSeconds(overTiles());
             showGameTiles(0);
         }
         Game.state = was;
