@@ -50,10 +50,10 @@ public class Tile : MonoBehaviour
     public void setPtId()
     {
         Vector3 a = transform.localPosition;
-        // Truncates toward zero, so a position slightly below a row boundary maps to the lower
-        // index, and negative coordinates round up toward zero.
-        ptId.x = (int)(a.x / Game.tile_w);
-        ptId.y = (int)(a.y / Game.tile_w);
+        // Rounds to the nearest cell, so a tween that ends a float error short of a cell still
+        // maps to that cell.
+        ptId.x = Mathf.RoundToInt(a.x / Game.tile_w);
+        ptId.y = Mathf.RoundToInt(a.y / Game.tile_w);
     }
     public void upLine()
     {

@@ -47,6 +47,7 @@ namespace UnityEngine
         public const float Rad2Deg = (float)(180 / Math.PI);
         public static float Abs(float f) => Math.Abs(f);
         public static float Atan2(float y, float x) => MathF.Atan2(y, x);
+        public static int RoundToInt(float f) => (int)MathF.Round(f);
     }
 
     public static class Random

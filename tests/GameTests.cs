@@ -311,6 +311,9 @@ public class GameTests
         t.transform.localPosition = new Vector2(1.6f, 0.8f);
         t.setPtId();
         Assert.Equal("(2.0, 1.0)", t.ptId.ToString());
+        t.transform.localPosition = new Vector2(1.5999999f, 0.7999999f);
+        t.setPtId();
+        Assert.Equal("(2.0, 1.0)", t.ptId.ToString());
 
         var bc1 = t.transform.Find("bc1");
         t.showShadow();
