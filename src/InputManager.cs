@@ -34,7 +34,7 @@ public class InputManager : MonoBehaviour
         screen_width = Screen.width;
         screen_height = Screen.height;
         isIphone5 = false;
-        float d = (float)screen_height / (float)screen_width;
+        float d = (float)screen_height / screen_width;
         Debug.Log("width=" + Screen.width + ",height=" + Screen.height + ",dpi=" + Screen.dpi);
         print("screen inv=" + d);
 

@@ -44,7 +44,7 @@ public class Tile : MonoBehaviour
         }
         // The move is relative, so a tile falls down_dis rows from wherever it currently is;
         // down_dis is zeroed at once so a second call before the tween ends adds no extra fall.
-        transform.DOMoveY(-down_dis * Game.tile_w, 0.2f).SetRelative().SetDelay(de_time).SetEase(Tool.outEase).OnComplete(() => { });
+        transform.DOMoveY(-down_dis * Game.tile_w, 0.2f).SetRelative().SetDelay(de_time).SetEase(Tool.outEase);
         down_dis = 0;
     }
     public void setPtId()
@@ -108,8 +108,7 @@ public class Tile : MonoBehaviour
             });
             return t;
         }
-        float r = 0.5f;
-        return r;
+        return 0.5f;
     }
     public void init_an()
     {
