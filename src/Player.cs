@@ -72,11 +72,11 @@ public class Player : MonoBehaviour
 
         // Adding half a cell before truncating rounds to the nearest cell for non-negative
         // positions; e.g. x 1.1 snaps to 0.8.
-        int new_x = (int)((pt.x + 0.4f) / 0.8f);
-        float x = new_x * 0.8f;
+        int new_x = (int)((pt.x + 0.4f) / Game.tile_w);
+        float x = new_x * Game.tile_w;
 
-        int new_y = (int)((pt.y + 0.4f) / 0.8f);
-        float y = new_y * 0.8f;
+        int new_y = (int)((pt.y + 0.4f) / Game.tile_w);
+        float y = new_y * Game.tile_w;
 
         this.ptId = new_y * 4 + new_x;
         transform.localPosition = new Vector2(x, y);
