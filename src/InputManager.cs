@@ -115,8 +115,8 @@ public class InputManager : MonoBehaviour
         // dimmed to 0.3 alpha and their colliders disabled so they cannot be chosen again.
         if (name == "cont")
         {
-            int anNo = PlayerPrefs.GetInt("rate",0);
-            if (anNo != 0)
+            int rated = PlayerPrefs.GetInt("rate",0);
+            if (rated != 0)
             {
                 var tr = obj.transform.Find("con0");
                 tr.GetComponent<Renderer>().material.DOFade(0.3f, 0);
